@@ -11,14 +11,19 @@ namespace CaxaInfoLib
         private Drawing m_drawing;
         private int m_iCurrentPaper;
 
-        private Paper CurrentPaper
+        private Drawing OpenDrawing
         {
             get
             {
                 if (null == m_drawing)
                     throw new InvalidOperationException("No drawing is open.");
-                return m_drawing.Papers[m_iCurrentPaper];
+                return m_drawing;
             }
+        }
+
+        private Paper CurrentPaper
+        {
+            get { return OpenDrawing.Papers[m_iCurrentPaper]; }
         }
 
         public bool OpenFile(string path)
@@ -51,13 +56,13 @@ namespace CaxaInfoLib
 
         public void GetBomHeaderInfo(ref int length, ref string info)
         {
-            info = string.Join("^", m_drawing.BomHeader);
+            info = string.Join("^", OpenDrawing.BomHeader);
             length = info.Length;
         }
 
         public void GetBomInfo(ref int length, ref string info)
         {
-            info = string.Join("&", m_drawing.Bom.Select(row => string.Join("^", row)));
+            info = string.Join("&", OpenDrawing.Bom.Select(row => string.Join("^", row)));
             length = info.Length;
         }
 
@@ -105,10 +110,8 @@ namespace CaxaInfoLib
 
         public void SaveAsExbFile(string path, EXB_VER version)
         {
-            if (null == m_drawing)
-                throw new InvalidOperationException("No drawing is open.");
-            m_drawing.Version = (int)version;
-            m_drawing.Save(path);
+            OpenDrawing.Version = (int)version;
+            OpenDrawing.Save(path);
         }
 
         public ulong GetPaperCount()

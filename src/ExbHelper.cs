@@ -379,98 +379,105 @@ namespace Briteza.Integration.Caxa2016_x64
             {
                 throw new Exception(string.Format("caxainfo反写时打开文件失败!文件:{0}",_strPathFile));
             }
-            CaxaInfoLib.ICxDraftInfo _iCxDraftInfo = m_ebInfo as CaxaInfoLib.ICxDraftInfo;
-            ulong uiPageCount = _iCxDraftInfo.GetPaperCount();
-            // Fixed starting values so that a save version still exists if GetFileVersion throws.
-            // The version read from the file replaces them.
-            EXB_VER _exbver = (CaxaInfoLib.EXB_VER)3;
-            CX_EXB_VER pVer = (CX_EXB_VER)3;
-            //获取并保存文件的版本，以免改变原图的版本属性
             try
             {
-                _iCxDraftInfo.GetFileVersion(_strPathFile, ref pVer);
-                _exbver = (EXB_VER)pVer;
-            }
-            catch
-            {
-
-            }
-            // Versions older than exb_2004 are raised to exb_2004 before saving. Every other
-            // version is kept as read, so the signed file stays at the drawing's own version.
-            if (_exbver<EXB_VER.exb_2004)
-            {
-                _exbver=EXB_VER.exb_2004;
-            }
-            System.Drawing.Font _objFont = null;
-            //逐页插入签名、签名时间
-            for (int uiPageIndex = 0; uiPageIndex < (int)uiPageCount;uiPageIndex++ )
-            {
-                m_ebInfo.SetCurrentPaper(uiPageIndex);
-                //逐行签名
-                foreach(var objSignature in _lstSignature)
+                CaxaInfoLib.ICxDraftInfo _iCxDraftInfo = m_ebInfo as CaxaInfoLib.ICxDraftInfo;
+                ulong uiPageCount = _iCxDraftInfo.GetPaperCount();
+                // Fixed starting values so that a save version still exists if GetFileVersion throws.
+                // The version read from the file replaces them.
+                EXB_VER _exbver = (CaxaInfoLib.EXB_VER)3;
+                CX_EXB_VER pVer = (CX_EXB_VER)3;
+                //获取并保存文件的版本，以免改变原图的版本属性
+                try
                 {
-                    var colLocateSignature = objSignature.GetPropVal("NameLocation");
-                    var colValueSignature = objSignature.GetPropVal("SignContent");
-                    var colLocateSignatureDate = objSignature.GetPropVal("TimeLocation");
-                    var colValueSignatureDate = objSignature.GetPropVal("TimeContent");
-                    bool isUseTemplateFont = CommonFunction.ConvertToBool(objSignature.GetPropVal("UseTemplateFont"));
-                    System.Drawing.Color _objColor = System.Drawing.Color.Empty;
-                    // _objFont is declared outside both loops and passed by ref, so it is not
-                    // reset between rows or sheets.
-                    FontColorHelper.String2FontColor(objSignature.GetPropVal("Font"), ref _objFont, ref _objColor);
-                    //清空该列信息
-                    m_ebInfo.SetSimplexHeaderInfo(colLocateSignature, "");
-                    m_ebInfo.SetSimplexHeaderInfo(colLocateSignatureDate, "");
-                    //清空图片信息
-                    m_ebInfo.DeleteImageOnHeader(colLocateSignature);
-                    //保存本行签名数据
-                    if (objSignature.IsPropDefine("*SignPicturePathFile"))
+                    _iCxDraftInfo.GetFileVersion(_strPathFile, ref pVer);
+                    _exbver = (EXB_VER)pVer;
+                }
+                catch
+                {
+
+                }
+                // Versions older than exb_2004 are raised to exb_2004 before saving. Every other
+                // version is kept as read, so the signed file stays at the drawing's own version.
+                if (_exbver<EXB_VER.exb_2004)
+                {
+                    _exbver=EXB_VER.exb_2004;
+                }
+                System.Drawing.Font _objFont = null;
+                //逐页插入签名、签名时间
+                for (int uiPageIndex = 0; uiPageIndex < (int)uiPageCount;uiPageIndex++ )
+                {
+                    m_ebInfo.SetCurrentPaper(uiPageIndex);
+                    //逐行签名
+                    foreach(var objSignature in _lstSignature)
                     {
-                        m_ebInfo.SetImageOnHeader(objSignature.GetPropVal("*SignPicturePathFile"), colLocateSignature, 0, true);
-                    }
-                    else
-                    {
-                        // Uses the plain value and the template's own font when the row asks for
-                        // it or no font could be parsed.
-                        if (isUseTemplateFont || _objFont == null)
+                        var colLocateSignature = objSignature.GetPropVal("NameLocation");
+                        var colValueSignature = objSignature.GetPropVal("SignContent");
+                        var colLocateSignatureDate = objSignature.GetPropVal("TimeLocation");
+                        var colValueSignatureDate = objSignature.GetPropVal("TimeContent");
+                        bool isUseTemplateFont = CommonFunction.ConvertToBool(objSignature.GetPropVal("UseTemplateFont"));
+                        System.Drawing.Color _objColor = System.Drawing.Color.Empty;
+                        // _objFont is declared outside both loops and passed by ref, so it is not
+                        // reset between rows or sheets.
+                        FontColorHelper.String2FontColor(objSignature.GetPropVal("Font"), ref _objFont, ref _objColor);
+                        //清空该列信息
+                        m_ebInfo.SetSimplexHeaderInfo(colLocateSignature, "");
+                        m_ebInfo.SetSimplexHeaderInfo(colLocateSignatureDate, "");
+                        //清空图片信息
+                        m_ebInfo.DeleteImageOnHeader(colLocateSignature);
+                        //保存本行签名数据
+                        if (objSignature.IsPropDefine("*SignPicturePathFile"))
                         {
-                            m_ebInfo.SetSimplexHeaderInfo(colLocateSignature, colValueSignature);
+                            m_ebInfo.SetImageOnHeader(objSignature.GetPropVal("*SignPicturePathFile"), colLocateSignature, 0, true);
                         }
                         else
                         {
-                            string strCADContentInfo = "";
-                            //获取当前颜色对应的色号参数
-                            if (m_dicCADIndexColor.ContainsValue(_objColor))
+                            // Uses the plain value and the template's own font when the row asks for
+                            // it or no font could be parsed.
+                            if (isUseTemplateFont || _objFont == null)
                             {
-                                // The table has repeated colors (keys 1 and 10 both map to
-                                // 255,0,0, and the pure primaries recur further on), so the key is
-                                // whichever matching entry enumeration yields first. Matching uses
-                                // Color equality, not just a comparison of RGB values.
-                                int iColorKey = m_dicCADIndexColor.FirstOrDefault(q => q.Value == _objColor).Key;
-                                // Builds the inline-formatted text for the name cell: the font
-                                // name goes in twice, once after \f and once after \f^, each with
-                                // |b0|i0 (bold and italic off), and \C plus the table key sets the
-                                // color. Example: font Arial with color (255,0,0) gives
-                                // "{\fArial|b0|i0;\f^Arial|b0|i0;\C1;Zhang}" when key 1 is
-                                // enumerated before key 10, which has the same color.
-                                strCADContentInfo = @"{\f" + _objFont.Name + @"|b0|i0;\f^" + _objFont.Name + @"|b0|i0;\C" + iColorKey + ";" + colValueSignature + "}";
+                                m_ebInfo.SetSimplexHeaderInfo(colLocateSignature, colValueSignature);
                             }
                             else
                             {
-                                // The color is not in the table, so the \C part is left out and
-                                // the text keeps the cell's own color while still taking the font.
-                                strCADContentInfo = @"{\f" + _objFont.Name + @"|b0|i0;\f^" + _objFont.Name + @"|b0|i0;" + colValueSignature + "}";
+                                string strCADContentInfo = "";
+                                //获取当前颜色对应的色号参数
+                                if (m_dicCADIndexColor.ContainsValue(_objColor))
+                                {
+                                    // The table has repeated colors (keys 1 and 10 both map to
+                                    // 255,0,0, and the pure primaries recur further on), so the key is
+                                    // whichever matching entry enumeration yields first. Matching uses
+                                    // Color equality, not just a comparison of RGB values.
+                                    int iColorKey = m_dicCADIndexColor.FirstOrDefault(q => q.Value == _objColor).Key;
+                                    // Builds the inline-formatted text for the name cell: the font
+                                    // name goes in twice, once after \f and once after \f^, each with
+                                    // |b0|i0 (bold and italic off), and \C plus the table key sets the
+                                    // color. Example: font Arial with color (255,0,0) gives
+                                    // "{\fArial|b0|i0;\f^Arial|b0|i0;\C1;Zhang}" when key 1 is
+                                    // enumerated before key 10, which has the same color.
+                                    strCADContentInfo = @"{\f" + _objFont.Name + @"|b0|i0;\f^" + _objFont.Name + @"|b0|i0;\C" + iColorKey + ";" + colValueSignature + "}";
+                                }
+                                else
+                                {
+                                    // The color is not in the table, so the \C part is left out and
+                                    // the text keeps the cell's own color while still taking the font.
+                                    strCADContentInfo = @"{\f" + _objFont.Name + @"|b0|i0;\f^" + _objFont.Name + @"|b0|i0;" + colValueSignature + "}";
+                                }
+                                m_ebInfo.SetSimplexHeaderInfo(colLocateSignature, strCADContentInfo);
                             }
-                            m_ebInfo.SetSimplexHeaderInfo(colLocateSignature, strCADContentInfo);
                         }
+                        //以字符串插入签名时间
+                        colValueSignatureDate = colValueSignatureDate.Replace("\\", "%\\");
+                        m_ebInfo.SetSimplexHeaderInfo(colLocateSignatureDate, colValueSignatureDate);
                     }
-                    //以字符串插入签名时间
-                    colValueSignatureDate = colValueSignatureDate.Replace("\\", "%\\");
-                    m_ebInfo.SetSimplexHeaderInfo(colLocateSignatureDate, colValueSignatureDate);
                 }
+                // A single save after all sheets are signed, at the version chosen above.
+                m_ebInfo.SaveAsExbFile(_strPathFile, _exbver);
             }
-            // A single save after all sheets are signed, at the version chosen above.
-            m_ebInfo.SaveAsExbFile(_strPathFile, _exbver);
+            finally
+            {
+                m_ebInfo.CloseFile();
+            }
         }
         #endregion
         #region 批量接口

@@ -729,11 +729,11 @@ namespace Briteza.Integration.Caxa2016_x64
                         //根据是否有换行效果决定输入值
                         if ((iBlankStrategyValue & 1) != 0)
                         {
-                            strTitleValue = strTitleValue.TrimStart(new char[0]);
+                            strTitleValue = strTitleValue.TrimStart();
                         }
                         if ((iBlankStrategyValue & 2) != 0)
                         {
-                            strTitleValue = strTitleValue.TrimEnd(new char[0]);
+                            strTitleValue = strTitleValue.TrimEnd();
                         }
                         if ((iBlankStrategyValue & 4) != 0)
                         {
@@ -832,11 +832,11 @@ namespace Briteza.Integration.Caxa2016_x64
                         int.TryParse(colBlankStrategy, out iBlankStrategyValue);
                         if ((iBlankStrategyValue & 1) != 0)
                         {
-                            strDetailValue = strDetailValue.TrimStart(new char[0]);
+                            strDetailValue = strDetailValue.TrimStart();
                         }
                         if ((iBlankStrategyValue & 2) != 0)
                         {
-                            strDetailValue = strDetailValue.TrimEnd(new char[0]);
+                            strDetailValue = strDetailValue.TrimEnd();
                         }
                         if ((iBlankStrategyValue & 4) != 0)
                         {
